@@ -1,0 +1,34 @@
+namespace LanraZo.Util
+{
+    public enum ProgressCallbackMessageType
+    {
+        Information,
+        Warning,
+        Error
+    }
+
+    public interface IProgressCallback
+    {
+        void Begin(int minimum, int maximum);
+
+        void Begin();
+
+        void SetRange(int minimum, int maximum);
+
+        void SetText(string text);
+
+        void SetDetailText(string text);
+
+        void StepTo(int val);
+
+        void Increment(int val);
+
+        void SetTextAndIncrement(string text, int val);
+
+        bool IsAborting { get; }
+
+        void End();
+
+        void MessageBox(string text, string caption, ProgressCallbackMessageType type);
+    }
+}

@@ -1,0 +1,42 @@
+using System.Web.Services.Protocols; 
+
+namespace LanraZo.Util 
+{ 
+  public class SoapExceptionHelper 
+  { 
+    private SoapException _SoapException; 
+     
+    public string Message 
+    { 
+      get 
+      { 
+        //Obtenemos el nodo message
+        if (_SoapException.Detail != null) 
+          return _SoapException.Detail.SelectSingleNode("message").InnerText; 
+        else 
+          return ""; 
+      } 
+    } 
+
+    public string Description 
+    { 
+      get 
+      { 
+        if (_SoapException.Detail != null) 
+          return _SoapException.Detail.SelectSingleNode("description").InnerText; 
+        else 
+          return ""; 
+      } 
+    } 
+
+    public SoapException SoapException 
+    { 
+      get {return _SoapException;} 
+    } 
+
+    public SoapExceptionHelper(SoapException ex) 
+    { 
+      _SoapException = ex; 
+    } 
+  } 
+} 
