@@ -59,7 +59,7 @@ namespace LanraZo.Util
       this.XmlDoc.XmlResolver = null;
       Module[] modules = Assembly.GetExecutingAssembly().GetModules();
       string paramFileBasePath = modules[0].FullyQualifiedName;
-      paramFileBasePath = paramFileBasePath.Substring(0, paramFileBasePath.LastIndexOf('\\') + 1);
+      paramFileBasePath = paramFileBasePath.Substring(0, paramFileBasePath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
       this.PathName = paramFileBasePath + file;
       try
       {
