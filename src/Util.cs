@@ -358,7 +358,7 @@ namespace LanraZo.Util
           {
             // Close quotes detected.
             if (keepQuotes)
-              vals.Add(str.Substring(startPos, pos - startPos - 1).Replace("\"\"", "\""));
+              vals.Add(str.Substring(startPos, pos - startPos).Replace("\"\"", "\""));
             else
               vals.Add(str.Substring(startPos + 1, pos - startPos - 2).Replace("\"\"", "\""));
             startPos = pos + 1;
