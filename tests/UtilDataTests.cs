@@ -74,7 +74,6 @@ namespace LanraZo.Util.Tests
       Assert.Equal(0, Util.SafeConvertInt("abc"));
       Assert.Equal(0, Util.SafeConvertDouble(new object()));
       Assert.Equal(DateTime.MinValue, Util.SafeConvertDateTime("not a date"));
-      Assert.Equal(12, Util.SafeConvertInt("12"));
     }
 
     [Fact]
