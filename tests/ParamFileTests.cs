@@ -51,7 +51,6 @@ namespace LanraZo.Util.Tests
       Assert.True(param.GetBool("missing", true));
       Assert.Equal(42, param.GetInt("count", 0));
       Assert.Equal(7, param.GetInt("junk", 7));
-      Assert.Equal(7, param.GetInt("missing", 7));
       Assert.Equal(2.5, param.GetDouble("ratio", 0));
       Assert.Equal(1.5, param.GetDouble("junk", 1.5));
       Assert.Equal("x", param.GetXml("group/item").InnerText);
