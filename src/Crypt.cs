@@ -52,7 +52,7 @@ namespace LanraZo.Util
              byte[] clearBytes;
             int buffLen;
             byte[] newClearBytes;
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
             MemoryStream cipherStream = new MemoryStream();
             byte[] _Secret = new byte[16];
@@ -95,7 +95,7 @@ namespace LanraZo.Util
             byte[] buffSecret;
             string retString;
             int i;
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
             MemoryStream cipherStream = new MemoryStream();
             

@@ -12,6 +12,7 @@ namespace LanraZo.Util.Tests
       Crypt crypt = new Crypt("s3cret");
       Assert.Equal("Hello, world", crypt.DecryptFromBase64(crypt.EncryptToBase64("Hello, world")));
       Assert.Equal("Hello, bytes", crypt.Decrypt(crypt.Encrypt("Hello, bytes")));
+      Assert.Equal("Grüße, café", crypt.DecryptFromBase64(crypt.EncryptToBase64("Grüße, café")));
     }
 
     [Fact]
