@@ -114,7 +114,7 @@ namespace LanraZo.Util
     {
       try
       {
-        return double.Parse(this[key]);
+        return double.Parse(this[key], System.Globalization.CultureInfo.InvariantCulture);
       }
       catch
       {

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace LanraZo.Util.Tests
@@ -51,7 +53,16 @@ namespace LanraZo.Util.Tests
       Assert.True(param.GetBool("missing", true));
       Assert.Equal(42, param.GetInt("count", 0));
       Assert.Equal(7, param.GetInt("junk", 7));
-      Assert.Equal(2.5, param.GetDouble("ratio", 0));
+      CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+      try
+      {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        Assert.Equal(2.5, param.GetDouble("ratio", 0));
+      }
+      finally
+      {
+        Thread.CurrentThread.CurrentCulture = culture;
+      }
       Assert.Equal(1.5, param.GetDouble("junk", 1.5));
       Assert.Equal("x", param.GetXml("group/item").InnerText);
     }
