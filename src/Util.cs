@@ -621,13 +621,16 @@ namespace LanraZo.Util
       if (!Directory.Exists(directory))
       {
         string[] paths = directory.Split('\\');
-        StringBuilder builder = new StringBuilder();
+        //Keep the leading separators of a rooted (\folder) or network (\\server\share) path
+        StringBuilder builder = new StringBuilder(directory.Substring(0, directory.Length - directory.TrimStart('\\').Length));
+        bool networkPath = builder.Length > 1;
         for (int i = 0; i < paths.Length; i++)
         {
           if (paths[i] != String.Empty)
           {
             builder.Append(paths[i]);
-            if (!Directory.Exists(builder.ToString()))
+            //A network path's server and share are there already
+            if (!(networkPath && i < 4) && !Directory.Exists(builder.ToString()))
             {
               try
               {
