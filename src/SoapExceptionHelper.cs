@@ -12,7 +12,7 @@ namespace LanraZo.Util
       { 
         //Obtenemos el nodo message
         if (_SoapException.Detail != null) 
-          return _SoapException.Detail.SelectSingleNode("message").InnerText; 
+          return _SoapException.Detail.SelectSingleNode("message")?.InnerText ?? ""; 
         else 
           return ""; 
       } 
@@ -23,7 +23,7 @@ namespace LanraZo.Util
       get 
       { 
         if (_SoapException.Detail != null) 
-          return _SoapException.Detail.SelectSingleNode("description").InnerText; 
+          return _SoapException.Detail.SelectSingleNode("description")?.InnerText ?? ""; 
         else 
           return ""; 
       } 

@@ -564,10 +564,12 @@ namespace LanraZo.Util
     /// </summary>
     public static string CreatePasswordSalt()
     {
-      RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
-      byte[] buffer = new byte[32];
-      rng.GetBytes(buffer);
-      return Convert.ToBase64String(buffer);
+      using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
+      {
+        byte[] buffer = new byte[32];
+        rng.GetBytes(buffer);
+        return Convert.ToBase64String(buffer);
+      }
     }
 
     /// <summary>
@@ -893,8 +895,8 @@ namespace LanraZo.Util
       byte[] tempBytes;
       tempBytes = System.Text.Encoding.GetEncoding("ISO-8859-8").GetBytes(str);
 
-      //Now convert it back to unicode before returning it.
-      return System.Text.Encoding.UTF8.GetString(tempBytes);
+      //Now convert it back to unicode before returning it, the code page's high bytes as question marks.
+      return System.Text.Encoding.ASCII.GetString(tempBytes);
     }
 
     /// <summary>
