@@ -55,10 +55,10 @@ namespace LanraZo.Util
             UTF8Encoding encoding = new UTF8Encoding();
             TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
             MemoryStream cipherStream = new MemoryStream();
-            byte[] _Secret = new byte[16];
-            byte[] buffSecret;
-            buffSecret = GetSecret(_Secret);
-            CryptoStream cs = new CryptoStream(cipherStream, des.CreateEncryptor(_Secret, BIV), CryptoStreamMode.Write);
+            byte[] key = new byte[16];
+            byte[] salt;
+            salt = CreateSaltAndKey(key);
+            CryptoStream cs = new CryptoStream(cipherStream, des.CreateEncryptor(key, BIV), CryptoStreamMode.Write);
            
             clearBytes = encoding.GetBytes(clearText);
             buffLen = (int)(Math.Floor((decimal)(clearBytes.Length + (des.BlockSize - 1)) / (decimal)des.BlockSize) * (des.BlockSize)) - clearBytes.Length;
@@ -73,11 +73,11 @@ namespace LanraZo.Util
             //Position
             int Pos = (int)cipherStream.Position;
 
-            byte[] msgText = new byte[1 + buffSecret.Length + Pos];
-            msgText[0] = (byte)buffSecret.Length;
-            buffSecret.CopyTo(msgText,1);
+            byte[] msgText = new byte[1 + salt.Length + Pos];
+            msgText[0] = (byte)salt.Length;
+            salt.CopyTo(msgText,1);
 
-            cipherStream.ToArray().CopyTo(msgText, 1 + buffSecret.Length);
+            cipherStream.ToArray().CopyTo(msgText, 1 + salt.Length);
 
             cs.Close();
             return msgText;
@@ -90,31 +90,30 @@ namespace LanraZo.Util
             if (cipherText == null) throw new ArgumentNullException("cipherText");
             if (cipherText.Length == 0) throw new ArgumentException("Empty cipher text", "cipherText");
 
-             byte[] _Secret = new byte[16];
-             int secretLen;
-            byte[] buffSecret;
+             int saltLen;
+            byte[] salt;
             string retString;
             int i;
             UTF8Encoding encoding = new UTF8Encoding();
             TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
             MemoryStream cipherStream = new MemoryStream();
             
-            secretLen = cipherText[0];
-            buffSecret = new byte[secretLen];
-            Array.Copy(cipherText, 1, buffSecret, 0, secretLen);
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(SSecret, buffSecret);
+            saltLen = cipherText[0];
+            salt = new byte[saltLen];
+            Array.Copy(cipherText, 1, salt, 0, saltLen);
+            PasswordDeriveBytes pdb = new PasswordDeriveBytes(SSecret, salt);
 
 
             CryptoStream cs = new CryptoStream(cipherStream, des.CreateDecryptor(pdb.GetBytes(16), BIV), CryptoStreamMode.Write);
             
-            cs.Write(cipherText, secretLen + 1, cipherText.Length - secretLen - 1);
+            cs.Write(cipherText, saltLen + 1, cipherText.Length - saltLen - 1);
 
             //Determine buffer padding
             i = 1;
             do {
                 cipherStream.Position = cipherStream.Length - i;
                 i = i + 1;
-            } while (!(cipherStream.ReadByte() != 0));
+            } while (cipherStream.ReadByte() == 0);
 
             retString = encoding.GetString(cipherStream.GetBuffer(), 0, Convert.ToInt32(cipherStream.Position));
 
@@ -124,7 +123,7 @@ namespace LanraZo.Util
 
      
 
-        private byte[] GetSecret(byte[] psecret)
+        private byte[] CreateSaltAndKey(byte[] key)
         {
            
             StringBuilder sb = new StringBuilder(10);
@@ -138,12 +137,12 @@ namespace LanraZo.Util
                 sb.Append(Convert.ToString(buffa[0] + NextRandom(1, 26)));
              }
 
-            byte[] __Secret = aenc.GetBytes(sb.ToString());
+            byte[] salt = aenc.GetBytes(sb.ToString());
            
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(SSecret,__Secret);
+            PasswordDeriveBytes pdb = new PasswordDeriveBytes(SSecret,salt);
 
-            pdb.GetBytes(16).CopyTo(psecret, 0);
-            return __Secret;
+            pdb.GetBytes(16).CopyTo(key, 0);
+            return salt;
 
         }
 
