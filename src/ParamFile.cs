@@ -11,7 +11,7 @@ namespace LanraZo.Util
   public class ParamFile
   {
     /// <summary>
-    /// Singleton instace
+    /// Singleton instance
     /// </summary>
     public static ParamFile Instance
     {

@@ -126,14 +126,14 @@ namespace LanraZo.Util
       }
       catch
       {
-        return new decimal(0);
+        return 0;
       }
     }
 
     public static decimal GetDataRowDecimal(DataRowView row, string field)
     {
       object val = row[field];
-      return Convert.IsDBNull(val) ? new decimal(0) : Convert.ToDecimal(val);
+      return Convert.IsDBNull(val) ? 0 : Convert.ToDecimal(val);
     }
 
     public static decimal GetDataRowDecimal(DataRow row, DataColumn col)
@@ -144,7 +144,7 @@ namespace LanraZo.Util
       }
       catch
       {
-        return new decimal(0);
+        return 0;
       }
     }
 
@@ -226,7 +226,7 @@ namespace LanraZo.Util
       }
       catch
       {
-        return new decimal(0);
+        return 0;
       }
     }
 
@@ -703,7 +703,6 @@ namespace LanraZo.Util
       {
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
         g.DrawImage(img, 0, 0, newWidth, newHeight);
-        g.Dispose();
       }
 
       return b;
